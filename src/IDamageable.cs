@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IDamageable
+{
+    void TakeDamage(float amount);
+
+    void CreateParticles(Vector2 point, Quaternion quaternion);
+}
