@@ -108,7 +108,7 @@ public struct Color
 
 public struct Bounds
 {
-    public Vector3 center, size;
+    public Vector3 size;
 }
 
 public struct Keyframe
