@@ -31,6 +31,7 @@ public static class Level
         Engine.Prefab(() => Effect("Fire"), "Fire");
         Engine.Prefab(() => Effect("Blood"), "Prefabs/Blood");
         tracer = Engine.Prefab(() => Make("Tracer").With<SpriteRenderer>().With<FireSprite>()).GetComponent<FireSprite>();
+        tracer.gameObject.SetActive(false);
         bullet = Engine.Prefab(() => Make("Bullet").With<SpriteRenderer>().With<Rigidbody2D>(r => r.gravityScale = 0).With<BulletScript>())
             .GetComponent<Rigidbody2D>();
         for (int number = 1; number <= 4; number++)

@@ -25,6 +25,9 @@ public class FireSprite : MonoBehaviour
 
     public void Strech(Vector2 initialPosition, Vector2 finalPosition)
     {
+        // Activation runs OnEnable, which sets width and starts the short lifetime.
+        gameObject.SetActive(true);
+
         // Placed at the midpoint and pointed along the segment, so scaling x spans both ends.
         Vector3 centerPosition = (initialPosition + finalPosition) / 2;
         transform.position = centerPosition;
@@ -36,8 +39,5 @@ public class FireSprite : MonoBehaviour
         Vector3 scale = new Vector3(1, 1, 1);
         scale.x = Vector3.Distance(initialPosition, finalPosition) * width;
         transform.localScale = scale;
-
-        // Activation runs OnEnable, which starts the short lifetime.
-        gameObject.SetActive(true);
     }
 }

@@ -93,7 +93,7 @@ public class JobTests
         Assert.True(Find("Weapoon2(Clone)").transform.right.x < -0.99f);
         Play("Fire1");
         Assert.Equal("9/0", Level.ammo.text);
-        Assert.NotNull(Find("Tracer(Clone)"));
+        Assert.Equal(12.1f, Find("Tracer(Clone)").transform.localScale.x, 2);
         Assert.NotNull(Find("Blood(Clone)"));
         Assert.Equal(Enums.States.Persecution, Find("Enemy").GetComponent<Enemy>().State);
         Play("11x Fire1");
