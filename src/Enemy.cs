@@ -29,7 +29,7 @@ public class Enemy : MonoBehaviour, IDamageable
     private const float persecutionRange = 25;
     private SpriteRenderer spriteRenderer;
 
-    public int State = 1;
+    public int State = Enums.States.Patrolling;
     private int PatrolState = Enums.PatrolStates.Move;
     
     [SerializeField] private float hp = 10;

@@ -7,7 +7,7 @@ public class gavnuki : MonoBehaviour
     [SerializeField]
     private Transform broom;
 
-    private int PatrolState = 1;
+    private int PatrolState = Enums.PatrolStates.Move;
     private Vector3 EnemySpawn;
     private Rigidbody2D EnemyRB;
     private int State = 2;
@@ -48,7 +48,7 @@ public class gavnuki : MonoBehaviour
         {
             switch (PatrolState)
             {
-                case 1:
+                case Enums.PatrolStates.Move:
                     if (gameObject.transform.position.x < EnemySpawn.x + 2f)
                     {
                         EnemyRB.velocity = new Vector2(1.1f, EnemyRB.velocity.y);
@@ -59,14 +59,14 @@ public class gavnuki : MonoBehaviour
                     }
                     break;
 
-                case 2:
+                case Enums.PatrolStates.WaitWhileChangingDirection:
                     yield return new WaitForSeconds(3);
-                    PatrolState = 3;
+                    PatrolState = Enums.PatrolStates.ReverseMove;
                     // A 180° turn about Y mirrors the whole object, broom included.
                     gameObject.transform.Rotate(new Vector3(0f, 180f));
                     break;
 
-                case 3:
+                case Enums.PatrolStates.ReverseMove:
                     if (gameObject.transform.position.x > EnemySpawn.x - 2f)
                     {
                         EnemyRB.velocity = new Vector2(-1.1f, EnemyRB.velocity.y);
@@ -77,9 +77,9 @@ public class gavnuki : MonoBehaviour
                     }
                     break;
 
-                case 4:
+                case Enums.PatrolStates.ReverseWaitWhileChangingDirection:
                     yield return new WaitForSeconds(3);
-                    PatrolState = 1;
+                    PatrolState = Enums.PatrolStates.Move;
                     gameObject.transform.Rotate(new Vector3(0f, 180f));
                     break;
             }
