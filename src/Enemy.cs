@@ -118,7 +118,7 @@ public class Enemy : MonoBehaviour, IDamageable
         // when aligned.
         EnemyRB.velocity = new Vector2(Delta.x.CompareTo(0) * RUNSPEED, EnemyRB.velocity.y);
         // flipX true means facing right, matching the flips set in Patrol.
-        spriteRenderer.flipX = Delta.x > 0 ? true : false;
+        spriteRenderer.flipX = Delta.x > 0;
         Debug.Log("MoveToPlayer");
     }
 
@@ -227,6 +227,6 @@ public class Enemy : MonoBehaviour, IDamageable
 
     void IDamageable.CreateParticles(Vector2 point, Quaternion quaternion)
     {
-        Instantiate(Resources.Load("Prefabs/Blood"), (Vector3)point, quaternion);
+        Instantiate(Resources.Load("Prefabs/Blood"), point, quaternion);
     }
 }

@@ -32,7 +32,7 @@ public class FireSprite : MonoBehaviour
         Vector3 centerPosition = (initialPosition + finalPosition) / 2;
         transform.position = centerPosition;
 
-        Vector3 direction = (Vector3)(finalPosition - initialPosition);
+        Vector3 direction = finalPosition - initialPosition;
         direction = Vector3.Normalize(direction);
         transform.right = direction;
 

@@ -83,7 +83,7 @@ public class PlayerWeapoon : MonoBehaviour, IDamageable
         Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         // flipX is true when the mouse is right of the arm.
-        spriteRednerer.flipX = ((mousePosition.x - WeapoonArm.position.x).CompareTo(0) > 0) ? true : false;
+        spriteRednerer.flipX = (mousePosition.x - WeapoonArm.position.x).CompareTo(0) > 0;
 
         WeapoonArm.transform.LookAt(new Vector3(mousePosition.x, mousePosition.y, 0));
 
@@ -187,7 +187,7 @@ public class PlayerWeapoon : MonoBehaviour, IDamageable
         }
 
         // The implicit conversion gives the entry's weapon number.
-        SetWeapoon((int)PlayerWeapoons[PlayerWeapoonIndex]);
+        SetWeapoon(PlayerWeapoons[PlayerWeapoonIndex]);
     }
 
     private void SetPrevWeapoon()
@@ -199,7 +199,7 @@ public class PlayerWeapoon : MonoBehaviour, IDamageable
             PlayerWeapoonIndex = PlayerWeapoons.Count - 1;
         }
 
-        SetWeapoon((int)PlayerWeapoons[PlayerWeapoonIndex]);
+        SetWeapoon(PlayerWeapoons[PlayerWeapoonIndex]);
     }
 
     private void SetWeapoon(int number)
@@ -260,7 +260,7 @@ public class PlayerWeapoon : MonoBehaviour, IDamageable
 
     void IDamageable.CreateParticles(Vector2 point, Quaternion quaternion)
     {
-        Instantiate(Resources.Load("Prefabs/Blood"), (Vector3)point, quaternion);
+        Instantiate(Resources.Load("Prefabs/Blood"), point, quaternion);
     }
 
     private class WeapoonInStash
@@ -305,7 +305,7 @@ public class PlayerWeapoon : MonoBehaviour, IDamageable
         }
 
         /// <summary>
-        /// Lets a stash entry stand in for its weapon number, as in SetWeapoon((int)entry).
+        /// Lets a stash entry stand in for its weapon number, as in SetWeapoon(entry).
         /// </summary>
         public static implicit operator int(WeapoonInStash i)
         {

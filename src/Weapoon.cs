@@ -88,7 +88,7 @@ public class Weapoon : MonoBehaviour
             if (damageableObject != null)
             {
                 damageableObject.TakeDamage(damage);
-                damageableObject.CreateParticles(hit.point, Quaternion.LookRotation((Vector3)(origin - hit.point), Vector3.forward));
+                damageableObject.CreateParticles(hit.point, Quaternion.LookRotation(origin - hit.point, Vector3.forward));
             }
         }
         Instantiate(tracer, muzzle.position, Quaternion.identity).Strech(origin, end);
