@@ -13,10 +13,10 @@ public class FireSprite : MonoBehaviour
     {
         // Inverse of the sprite's world width, so Strech can scale it to span a distance.
         width = 1f / GetComponent<SpriteRenderer>().bounds.size.x;
-        StartCoroutine(Coroutine());
+        StartCoroutine(DestroyAfterDelay());
     }
 
-    private IEnumerator Coroutine()
+    private IEnumerator DestroyAfterDelay()
     {
         // Visible for only 0.02 s, about one or two frames.
         yield return new WaitForSeconds(0.02f);
